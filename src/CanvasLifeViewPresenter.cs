@@ -1,4 +1,5 @@
 using UnityEngine;
+using MySpace;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;

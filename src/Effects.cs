@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace MySpace {
 public class Effects {
 
 	static AudioSource KeyClickSound;
@@ -77,4 +78,5 @@ public class Effects {
 	public static bool getSound() {
 		return sound;
 	}
+}
 }

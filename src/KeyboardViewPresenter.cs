@@ -1,4 +1,5 @@
 using UnityEngine;
+using MySpace;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections;

@@ -3,7 +3,7 @@ using MySpace;
 using MySpace.ErrorLogic;
 using MySpace.Model;
 using System;
-using MySpace.HTTP;
+using HTTP;
 using UnityEngine.Advertisements;
 using UnityEngine.Analytics;
 

@@ -9,6 +9,7 @@ public class Utils
     public enum Errors
     {
         None,
+        Success = None,
         InternetConnectionUnavailable,
         ServerUnavailable,
         JsonParseError,

@@ -42,10 +42,11 @@ public class LobbyController : MonoBehaviour {
 	}
 
 	private void AddBots() {
-		while (mainModel.myWebSocket.isStarted == false && mainModel.myWebSocket.wsIsOn) {
+		MyWebSocket webSocket = mainModel.myWebSocket;
+		while (webSocket.isStarted == false && webSocket.wsIsOn) {
 			System.Threading.Thread.Sleep(3000);
 			if (DateTime.Now.TimeOfDay.TotalMilliseconds - LastTimePlayerJoined.TimeOfDay.TotalMilliseconds >= 3000) {
-				mainModel.myWebSocket.requestBot();
+				webSocket.requestBot();
 			}
 		}
 	}

@@ -30,6 +30,7 @@ public class TimePanelController : MonoBehaviour {
 	}
 
 	private void TimeCalculate() {
+		MyWebSocket webSocket = this.mainModel.myWebSocket;
 		while (this.isThreadStarted) {
 			if (isRunning) {
 				currentTimeValue = currentTimeValue - 0.5;
@@ -37,7 +38,7 @@ public class TimePanelController : MonoBehaviour {
 				Thread.Sleep(500);
 
 				if (currentTimeValue <= 0) {
-					this.mainModel.myWebSocket.SendLose();
+					webSocket.SendLose();
 					isRunning = false;
 				}
 
@@ -112,5 +113,9 @@ public class TimePanelController : MonoBehaviour {
 
 	public void StopThread() {
 		this.isThreadStarted = false;
+	}
+
+	void OnDestroy () {
+		StopThread();
 	}
 }

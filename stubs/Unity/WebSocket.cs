@@ -1,25 +1,28 @@
-// Stand-in for the engine's WebSocket wrapper, handing on to websocket-sharp. Messages are
-// queued as they arrive and read one a call.
+// Stand-in for the engine's WebSocket wrapper. Messages are queued as they arrive and read one a
+// call. It hands on to the framework's ClientWebSocket: websocket-sharp's client, referenced for
+// the namespaces that the scripts import, calls Delegate.BeginInvoke when a server speaks right
+// after the handshake (this game's server does, on join), which .NET does not support.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
+using System.IO;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
-using WebSocketSharp;
 
 public class WebSocket
 {
-    readonly WebSocketSharp.WebSocket socket;
+    readonly Uri url;
+    readonly ClientWebSocket socket = new ClientWebSocket();
     readonly ConcurrentQueue<string> received = new ConcurrentQueue<string>();
+    readonly object sending = new object();
     volatile bool closing;
     volatile string error;
 
     public WebSocket(Uri url)
     {
-        socket = new WebSocketSharp.WebSocket(url.ToString());
-        socket.Log.Output = (data, file) => { };
-        socket.OnMessage += (sender, e) => received.Enqueue(e.Data);
-        socket.OnError += (sender, e) => Fail(e.Message);
-        socket.OnClose += (sender, e) => Fail("closed (" + e.Code + ")");
+        this.url = url;
     }
 
     /// <summary>Set when the connection fails or the server closes it, not on Close.</summary>
@@ -33,13 +36,44 @@ public class WebSocket
     /// <summary>Yields until the connection is open or has failed.</summary>
     public IEnumerator Connect()
     {
-        Task.Run(socket.Connect);
-        while (socket.ReadyState == WebSocketState.Connecting && error == null) yield return 0;
+        Task connecting = socket.ConnectAsync(url, CancellationToken.None);
+        while (!connecting.IsCompleted) yield return 0;
+        if (connecting.IsFaulted) Fail(connecting.Exception.GetBaseException().Message);
+        else Task.Run(Receive);
+    }
+
+    async Task Receive()
+    {
+        var buffer = new byte[4096];
+        var message = new MemoryStream();
+        try {
+            while (true) {
+                WebSocketReceiveResult part = await socket.ReceiveAsync(buffer, CancellationToken.None);
+                if (part.MessageType == WebSocketMessageType.Close) {
+                    Fail("closed by the server");
+                    return;
+                }
+                message.Write(buffer, 0, part.Count);
+                if (part.EndOfMessage) {
+                    received.Enqueue(Encoding.UTF8.GetString(message.ToArray()));
+                    message.SetLength(0);
+                }
+            }
+        } catch (Exception e) {
+            Fail(e.Message);
+        }
     }
 
     public void SendString(string message)
     {
-        if (socket.ReadyState == WebSocketState.Open) socket.Send(message);
+        lock (sending) {
+            if (socket.State != WebSocketState.Open) return;
+            try {
+                socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+            } catch (Exception e) {
+                Fail(e.Message);
+            }
+        }
     }
 
     /// <summary>The next message received, or null.</summary>
@@ -48,6 +82,6 @@ public class WebSocket
     public void Close()
     {
         closing = true;
-        Task.Run(() => socket.Close());
+        if (socket.State == WebSocketState.Open) socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
     }
 }

@@ -68,7 +68,7 @@ public static class Host
     public static string Look()
     {
         var screen = new StringBuilder();
-        foreach (GameObject go in Engine.Objects.Where(go => go.activeInHierarchy)) {
+        foreach (GameObject go in Engine.Objects.Where(go => go.activeInHierarchy && go.GetComponentInParent<Canvas>() != null)) {
             Text text = go.GetComponent<Text>();
             if (go.GetComponent<Button>() != null)
                 screen.AppendLine("[" + go.name + "] " + go.GetComponentInChildren<Text>()?.text);
@@ -84,7 +84,7 @@ public static class Host
     public static void RegisterScenes()
     {
         Engine.Register("init", () => {
-            GameObject root = Obj("init");
+            GameObject root = Root("init");
             InitController init = root.AddComponent<InitController>();
             init.KeyClickSound = Obj("key click", root).AddComponent<AudioSource>();
             init.AddWordSound = Obj("word added", root).AddComponent<AudioSource>();
@@ -93,7 +93,7 @@ public static class Host
             root.AddComponent<ErrorMessageViewPresenter>();
         });
         Engine.Register("hello scene", () => {
-            GameObject root = Obj("hello");
+            GameObject root = Root("hello");
             HelloSceneViewPresenter view = root.AddComponent<HelloSceneViewPresenter>();
             view.playBtn = Btn(root, "play");
             view.facebookBtn = Btn(root, "facebook");
@@ -107,7 +107,7 @@ public static class Host
             root.AddComponent<HelloSceneContoller>();
         });
         Engine.Register("Lets play", () => {
-            GameObject root = Obj("menu");
+            GameObject root = Root("menu");
             LetsPlayViewPresenter view = root.AddComponent<LetsPlayViewPresenter>();
             view.settingsButton = Btn(root, "settings");
             view.helpButton = Btn(root, "help");
@@ -136,7 +136,7 @@ public static class Host
             root.AddComponent<LetsPlayController>();
         });
         Engine.Register("Lobby", () => {
-            GameObject root = Obj("lobby");
+            GameObject root = Root("lobby");
             LobbyViewPresenter view = root.AddComponent<LobbyViewPresenter>();
             view.backButton = Btn(root, "back");
             view.helpButton = Btn(root, "help");
@@ -157,7 +157,7 @@ public static class Host
             Obj("websocket").AddComponent<MyWebSocket>().userPics = Pictures(4);
         });
         Engine.Register("Game", () => {
-            GameObject root = Obj("game");
+            GameObject root = Root("game");
             root.AddComponent<ErrorMessageViewPresenter>();
             GameController game = root.AddComponent<GameController>();
             game.circularProgress = Progress(root);
@@ -199,6 +199,14 @@ public static class Host
         var go = new GameObject(name);
         go.transform.SetParent(parent?.transform);
         go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>A scene's root: a canvas that the UI under it is drawn on.</summary>
+    static GameObject Root(string name)
+    {
+        GameObject go = Obj(name);
+        go.AddComponent<Canvas>();
         return go;
     }
 

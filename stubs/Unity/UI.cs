@@ -28,6 +28,14 @@ namespace UnityEngine.EventSystems
     }
 }
 
+namespace UnityEngine
+{
+    /// <summary>UI shows only under a canvas: an object taken out of it is no longer drawn.</summary>
+    public class Canvas : Component
+    {
+    }
+}
+
 namespace UnityEngine.UI
 {
     public class Button : Component

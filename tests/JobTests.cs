@@ -14,6 +14,15 @@ public class JobTests
 
     static GameServer.Player Stored(Session s) => s.State.Players[Player._id];
 
+    /// <summary>A new player whose lifes the server has taken, back on the menu after a restart.</summary>
+    static void OnTheMenuWithoutLifes(Session s)
+    {
+        s.SignUp();
+        Stored(s).lifes = 0;
+        s.Restart();
+        Assert.True(Until(() => InScene("menu") && Player.lifes == 0));
+    }
+
     [Fact]
     public void J01_StartUp_LoadsDictionariesOnce_ThenChecksTheirHash()
     {
@@ -77,10 +86,7 @@ public class JobTests
     public void J05_BuyLifeForFruits_PlaysOn_AndTooFewFruitsAreRefused()
     {
         using var s = new Session();
-        s.SignUp();
-        Stored(s).lifes = 0;
-        s.Restart();
-        Assert.True(Until(() => InScene("menu") && Player.lifes == 0));
+        OnTheMenuWithoutLifes(s);
         Do("click start", "click fruits");
         Assert.True(Until(() => InScene("lobby")));
         Assert.Equal(10 - GameServer.State.LifePriceFruits, Stored(s).fruits);
@@ -96,10 +102,7 @@ public class JobTests
     public void J06_WatchingTheAd_FillsTheLifes()
     {
         using var s = new Session();
-        s.SignUp();
-        Stored(s).lifes = 0;
-        s.Restart();
-        Assert.True(Until(() => InScene("menu") && Player.lifes == 0));
+        OnTheMenuWithoutLifes(s);
         Do("click start", "click ad");
         Assert.True(Until(() => InScene("lobby")));
         Assert.Equal(Stored(s).lifesMax - 1, Stored(s).lifes);

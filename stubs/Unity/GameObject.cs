@@ -73,7 +73,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public bool activeSelf => active;
         public bool activeInHierarchy =>
             active && !isPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         internal GameObject Root => transform.parent == null ? this : transform.parent.gameObject.Root;
@@ -150,7 +149,6 @@ namespace UnityEngine
         Transform parentTransform;
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
-        public int childCount => children.Count;
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {

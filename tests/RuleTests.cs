@@ -120,14 +120,19 @@ public class RuleTests
     }
 
     [Fact]
-    public void BonusTime_IsAddedInSeconds_AndClampedToTheTurnsTime()
+    public void TimePanel_AddsBonusSecondsClampedToTheTurn_AndItsThreadEndsWithItsScene()
     {
+        using var s = new Session();
         TimePanelController timer = new GameObject().AddComponent<TimePanelController>();
         timer.SetTime(10000);
         timer.AddBonusTime(4000);
         Assert.Equal(4.0, GetField(timer, "currentTimeValue"));
         timer.AddBonusTime(8000);
         Assert.Equal(10.0, GetField(timer, "currentTimeValue"));
+        SetField(timer, "isThreadStarted", true);
+        UnityEngine.Object.Destroy(timer.gameObject);
+        Engine.Frame();
+        Assert.False((bool)GetField(timer, "isThreadStarted"));
     }
 
     static void Apply(MyWebSocket socket, MyWebSocket.WSResponse response) =>

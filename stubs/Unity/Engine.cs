@@ -101,8 +101,8 @@ namespace UnityEngine
         static void Remove(Component c)
         {
             if (!c.gameObject.components.Remove(c)) return;
-            c.destroyed = true;
             if (c is MonoBehaviour b) Send(b, "OnDestroy");
+            c.destroyed = true;
         }
 
         static MonoBehaviour[] Behaviours() =>

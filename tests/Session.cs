@@ -22,6 +22,7 @@ public sealed class Session : IDisposable
     WebApplication server;
     public readonly StringWriter Output = new StringWriter();
     public readonly string Address;
+    readonly string prefs = Path.GetTempFileName();
 
     public Session(bool withServer = true)
     {
@@ -30,10 +31,13 @@ public sealed class Session : IDisposable
             server.StartAsync().Wait();
             Address = new Uri(server.Urls.First()).Authority;
         } else {
-            Address = "127.0.0.1:9";
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            Address = free.LocalEndpoint.ToString();
+            free.Stop();
         }
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.GetTempFileName());
-        File.WriteAllText(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE"), "{}");
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", prefs);
+        File.WriteAllText(prefs, "{}");
         Console.SetOut(TextWriter.Synchronized(Output));
         Console.SetError(Console.Out);
         CultureInfo.CurrentUICulture = new CultureInfo("en-US");
@@ -122,6 +126,7 @@ public sealed class Session : IDisposable
         EndThreads();
         Engine.Start("init");
         server?.DisposeAsync().AsTask().Wait();
+        File.Delete(prefs);
     }
 }
 

@@ -36,9 +36,10 @@ namespace UnityEngine
         /// <summary>Runs the action on the frame loop's thread, at the start of the next frame.</summary>
         public static void Post(Action action) => posted.Enqueue(action);
 
-        /// <summary>Drops every object, kept ones too, and builds the scene: a fresh start.</summary>
+        /// <summary>Drops every object, kept ones too, and what was posted, then builds the scene: a fresh start.</summary>
         public static void Start(string scene)
         {
+            posted.Clear();
             foreach (GameObject go in objects.ToArray()) Object.Destroy(go);
             EndOfFrame();
             Running = true;

@@ -40,6 +40,7 @@ namespace UnityEngine
         public static void Start(string scene)
         {
             posted.Clear();
+            level = null;
             foreach (GameObject go in objects.ToArray()) Object.Destroy(go);
             EndOfFrame();
             Running = true;

@@ -20,6 +20,7 @@ namespace UnityEngine
         internal static readonly List<Object> destroyed = new List<Object>();
         internal static readonly List<string> guiLabels = new List<string>();
         internal static string level;
+        static readonly ConcurrentDictionary<(Type, string), MethodInfo> messages = new ConcurrentDictionary<(Type, string), MethodInfo>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double lastFrame;
 
@@ -115,7 +116,8 @@ namespace UnityEngine
         internal static object Send(MonoBehaviour b, string message)
         {
             if (b.destroyed) return null;
-            MethodInfo m = b.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            MethodInfo m = messages.GetOrAdd((b.GetType(), message), key =>
+                key.Item1.GetMethod(key.Item2, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null));
             object result = null;
             if (m != null) Safely(() => result = m.Invoke(b, null));
             return result;

@@ -38,7 +38,7 @@ public static class Host
             foreach (string name in rest.Split(' ', StringSplitOptions.RemoveEmptyEntries)) {
                 Button button = Active<Button>().FirstOrDefault(b => b.name == name);
                 if (button == null) Console.WriteLine("no button " + name);
-                else button.onClick.Invoke();
+                else Engine.Safely(button.onClick.Invoke);
             }
             break;
         case "type":

@@ -123,7 +123,7 @@ namespace UnityEngine
             return result;
         }
 
-        internal static void Safely(Action action)
+        public static void Safely(Action action)
         {
             try {
                 action();

@@ -143,9 +143,11 @@ public class State
             }
             break;
         case 10:
-            if (me.playerid == game.adminid && !game.started && game.members.Count < 2)
-                Send(me, new { action = 10, success = false });
-            else if (me.playerid == game.adminid && !game.started) {
+            if (me.playerid == game.adminid && !game.started) {
+                if (game.members.Count < 2) {
+                    Send(me, new { action = 10, success = false });
+                    break;
+                }
                 game.started = true;
                 string[] words = Dictionaries[Language(game)];
                 game.letter = words[Random.Shared.Next(words.Length)].Substring(0, 1);

@@ -69,10 +69,9 @@ public class GameController : MonoBehaviour {
 				gamePanelView.AddSmbLeftMessage(p.fname, mainModel.translation);
 				break;
 			}
-			
-			timePanelController.SetTime(response.actionTime);
-			this.mainModel.myWebSocket.actionTime = response.actionTime;
 		}
+		timePanelController.SetTime(response.actionTime);
+		this.mainModel.myWebSocket.actionTime = response.actionTime;
 	}
 
 	private void WordConfirmedEvent(MyWebSocket.WSResponse response) {

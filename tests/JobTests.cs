@@ -214,11 +214,15 @@ public class JobTests
     {
         using var s = new Session();
         s.SignUp();
-        ToLobby();
         var peer = new Peer(s, "Bob");
-        StartGame(() => Shows("Bob "));
+        ToLobby();
+        Assert.True(Until(() => Shows("Bob ")));
+        peer.Send("{\"action\":10}");
+        Assert.True(Until(() => InScene("game") && Model.myWebSocket?.startLetter != null));
+        Model.myWebSocket.actionTime = 0;
         peer.Dispose();
         Assert.True(Until(() => Shows("Bob " + En.HAS_LEFT)));
+        Assert.Equal(ActionTime, Model.myWebSocket.actionTime);
         Do("click jam");
         Assert.True(Shows(En.ARE_YOU_SURE));
         Do("click confirm");

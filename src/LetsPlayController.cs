@@ -123,10 +123,10 @@ public class LetsPlayController : MonoBehaviour {
 			letsPlayView.UpdateTimerText(string.Format(format, minutes) + ":" + string.Format(format, ostSeconds));
 			canvasLifeView.timerText.text = string.Format(format, minutes) + ":" + string.Format(format, ostSeconds);
 			if (seconds == 0) {
-				this.player.timerRefillLifes = seconds;
+				this.player.timerRefillLifes = 1200;
 				if (player.lifes != player.lifesMax) {
 					player.lifes++;
-					this.letsPlayView.UpdateUserData(player);
+					SetUpMenu();
 				} else {
 					letsPlayView.UpdateTimerText("Full");
 
@@ -177,6 +177,7 @@ public class LetsPlayController : MonoBehaviour {
 				(PlayerModel.HttpPlayerModelResponse)Utils.JsonDeserialize(typeof(PlayerModel.HttpPlayerModelResponse), response);
 			if (!responseToClient.success) {
 				error = Utils.Errors.UnsuccessfulResponse;
+				errorMessage.Show(Utils.GetErrorMessage(error, mainModel.translation));
 				return;
 			} else {
 				SetUpMenu();

@@ -65,6 +65,12 @@ public class JobTests
         Do("click back", "click confirm");
         Assert.True(Until(() => InScene("menu") && Shows("2")));
         Assert.Contains(Look().Split(Environment.NewLine), line => Regex.IsMatch(line, @"^\d\d:\d\d$"));
+        Player.lifes = 1;
+        Player.timerRefillLifes = 1;
+        Assert.True(Until(() => Player.lifes == 2));
+        Assert.True(Shows("19:59"));
+        Player.timerRefillLifes = 1;
+        Assert.True(Until(() => Shows("Full") && Player.lifes == 3));
     }
 
     [Fact]

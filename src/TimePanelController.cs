@@ -61,6 +61,10 @@ public class TimePanelController : MonoBehaviour {
 
 	public void startTimer() {
 		if (isThreadStarted != true) {
+			if (t.ThreadState != ThreadState.Unstarted) {
+				t.Join();
+				t = new Thread(TimeCalculate);
+			}
 			this.isThreadStarted = true;
 			t.Start();
 		}

@@ -164,6 +164,9 @@ public class JobTests
         Assert.True(Until(() => Shows(word) && !Look().Contains("[ok]")));
         Assert.True(Until(() => Look().Contains("[ok]")));
         Assert.Equal(2, s.State.Games.Values.Single().used.Count);
+        Engine.Objects.Select(go => go.GetComponent<TimePanelController>()).First(c => c != null).StopThread();
+        Say(s.Word(Model.myWebSocket.startLetter));
+        Assert.True(Until(() => s.State.Games.Values.Single().used.Count == 4 && Look().Contains("[ok]")));
         Assert.True(Until(() => Shows((ActionTime / 1000 - 2).ToString())));
     }
 

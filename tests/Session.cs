@@ -104,7 +104,7 @@ public sealed class Session : IDisposable
     public string Word(string letter)
     {
         string[] words = State.Dictionaries[Model.gameModel.GetGame().lang == 0 ? State.En : State.Ru];
-        return words.First(w => w.StartsWith(letter) && w.Length > 2 && words.Any(n => n != w && n.StartsWith(w[^1])));
+        return words.First(w => w.StartsWith(letter) && w.Length > 2 && words.Any(n => n != w && n.StartsWith(w[^1])) && !State.Games.Values.Any(g => g.used.Contains(w)));
     }
 
     /// <summary>The admin starts the game once the lobby is ready, and waits for the keyboard.</summary>

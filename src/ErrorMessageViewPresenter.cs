@@ -46,7 +46,7 @@ public class ErrorMessageViewPresenter : MonoBehaviour
             // Window ID 2 must not be used by another GUI.Window call.
             windowRect = GUI.Window (2, windowRect, DoMyWindow, "");
             // Hiding is checked only when OnGUI runs, about 3000 ms after Show.
-            if (System.DateTime.Now.TimeOfDay.TotalMilliseconds - startShowTime.TimeOfDay.TotalMilliseconds > 3000) {
+            if ((System.DateTime.Now - startShowTime).TotalMilliseconds > 3000) {
                 isVisible = false;
             }
         }

@@ -45,7 +45,7 @@ public class LobbyController : MonoBehaviour {
 		MyWebSocket webSocket = mainModel.myWebSocket;
 		while (webSocket.isStarted == false && webSocket.wsIsOn) {
 			System.Threading.Thread.Sleep(3000);
-			if (DateTime.Now.TimeOfDay.TotalMilliseconds - LastTimePlayerJoined.TimeOfDay.TotalMilliseconds >= 3000) {
+			if (webSocket.wsIsOn && (DateTime.Now - LastTimePlayerJoined).TotalMilliseconds >= 3000) {
 				webSocket.requestBot();
 			}
 		}
@@ -105,7 +105,8 @@ public class LobbyController : MonoBehaviour {
 
 	private void playerLeftCallback (MyWebSocket.WSResponse response) {
 		this.lobbyView.RemovePlayerFromList(response.playerid);
-		if (this.mainModel.playerModel.GetPlayerData()._id.Equals(response.adminid)) {
+		if (this.mainModel.playerModel.GetPlayerData()._id.Equals(response.adminid) && !response.adminid.Equals(this.mainModel.gameModel.GetGame().adminid)) {
+			this.mainModel.gameModel.GetGame().adminid = response.adminid;
 			this.lobbyView.SetAdminButton(true);
 			CreateBotRequestThread();
 			this.lobbyView.circularProgress.setOnProgress(false);

@@ -107,6 +107,7 @@ public class MyWebSocket : MonoBehaviour
 				});
 				Debug.LogError("Error: " + ws.Error);
 				errorCallback(ws.Error);
+				wsIsOn = false;
 
                 break;
 			}
@@ -159,9 +160,9 @@ public class MyWebSocket : MonoBehaviour
 				startLetter = response.startLetter;
 				gameStartTime = DateTime.Parse (response.time);
 				actionTime = response.actionTime;
-				// Offset of the local clock from the server start time, in milliseconds of the
-				// day. For example, local 12:00:01.500 against server 12:00:00.000 gives 1500.
-				timeDelta = DateTime.Now.TimeOfDay.TotalMilliseconds - gameStartTime.TimeOfDay.TotalMilliseconds;
+				// Offset of the local clock from the server start time, in milliseconds. For
+				// example, local 12:00:01.500 against server 12:00:00.000 gives 1500.
+				timeDelta = (DateTime.Now - gameStartTime).TotalMilliseconds;
 				Debug.Log ("TimeDelta: " + timeDelta);
 			}
 			gameStartedEvent (response);
@@ -171,7 +172,7 @@ public class MyWebSocket : MonoBehaviour
 			if (response.success) {
 				// Server time is shifted onto the local clock before subtracting. With a delta of
 				// 1500, a server time of 12:00:05.000 received at local 12:00:06.700 gives 200 ms.
-				ping = DateTime.Now.TimeOfDay.TotalMilliseconds - (DateTime.Parse (response.time).TimeOfDay.TotalMilliseconds + timeDelta);
+				ping = (DateTime.Now - DateTime.Parse (response.time)).TotalMilliseconds - timeDelta;
 				startLetter = response.startLetter;
 				// Only confirmed words are recorded for CheckWordUsed.
 				words.Add (response.wordid);

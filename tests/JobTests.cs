@@ -141,9 +141,11 @@ public class JobTests
         Do("click back", "click confirm");
         Assert.True(Until(() => InScene("menu")));
         ToLobby();
+        MyWebSocket socket = Model.myWebSocket;
         s.StopServer();
         Assert.True(Until(() => InScene("menu")));
         Assert.Null(Model.myWebSocket);
+        Assert.False(socket.wsIsOn);
     }
 
     [Fact]

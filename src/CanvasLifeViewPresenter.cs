@@ -60,7 +60,7 @@ public class CanvasLifeViewPresenter : MonoBehaviour
     /// The first child of the bucks button must carry the Text component.
     /// </summary>
     public void SetLifePriceBucks(int price) {
-        ((bucksBuyButton.transform.GetChild (0)).gameObject).GetComponent<Text> ().text = price + string.Empty;
+        bucksBuyButton.transform.GetChild (0).gameObject.GetComponent<Text> ().text = price + string.Empty;
     }
 
     /// <summary>

@@ -56,8 +56,7 @@ public class InitController : MonoBehaviour {
 
 	private void CheckPlayer() {
 		if (playerModel.IsCompleted()) {
-				Action<HTTP.Request, Utils.Errors> ChekPlayerCallbak = CheckPlayerCallback;
-				playerModel.CheckPlayer(ChekPlayerCallbak);
+				playerModel.CheckPlayer(CheckPlayerCallback);
 		} else {
 				Application.LoadLevel("hello scene");
 				Debug.Log("3");
@@ -74,8 +73,7 @@ public class InitController : MonoBehaviour {
 	}
 
 	private void CheckDictHashes() {
-		Action<HTTP.Request, Utils.Errors> dictionaryHashesLoaded = DictionaryHashesLoaded;
-		dictionariesModel.GetDictionariesHash(dictionaryHashesLoaded);
+		dictionariesModel.GetDictionariesHash(DictionaryHashesLoaded);
 	}
 
 	// Callbacks

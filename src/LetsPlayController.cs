@@ -26,13 +26,12 @@ public class LetsPlayController : MonoBehaviour {
 		SetCheckLangActions();
 
 		//Refreshing playerModel
-		Action<Request, Utils.Errors> UpdateUserDataCallback = CheckPlayerCallback;
-		mainModel.playerModel.CheckPlayer(UpdateUserDataCallback);
+		mainModel.playerModel.CheckPlayer(CheckPlayerCallback);
 		
 		this.letsPlayView.circularProgress.setOnProgress(true);
 
 		adShowOptions = new ShowOptions();
-		adShowOptions.resultCallback = new Action<ShowResult>(delegate (ShowResult result) {
+		adShowOptions.resultCallback = delegate (ShowResult result) {
 				String res = result.ToString();
 				Debug.Log("UAd: " + res);
 				if (res.Equals("Finished")) {
@@ -43,7 +42,7 @@ public class LetsPlayController : MonoBehaviour {
 				Analytics.CustomEvent("UAd Canceled", new System.Collections.Generic.Dictionary<string, object> { });
 				this.letsPlayView.circularProgress.setOnProgress(false);
 			}
-		});
+		};
 
 		this.canvasLifeView.AdVideoBtnClickListener(AdBtnClick);
 	}
@@ -105,8 +104,7 @@ public class LetsPlayController : MonoBehaviour {
 		MySpace.Effects.PlayKeyClickSound();
 		if (player.lifes > 0) {
 			this.letsPlayView.circularProgress.setOnProgress(true);
-			Action<HTTP.Request, Utils.Errors> FindGame = GameFindCallback;
-			mainModel.gameModel.FindGame(FindGame);
+			mainModel.gameModel.FindGame(GameFindCallback);
 		} else {
 			this.canvasLifeView.Show();
 		}
@@ -148,8 +146,7 @@ public class LetsPlayController : MonoBehaviour {
 	private void BuyLifeForFruits () {
 		this.letsPlayView.circularProgress.setOnProgress(true);
 		MySpace.Effects.PlayKeyClickSound();
-		Action<Request, Utils.Errors> callback = BuyLifeForFruitsCallback;
-		mainModel.playerModel.BuyExtraLife(0, callback);
+		mainModel.playerModel.BuyExtraLife(0, BuyLifeForFruitsCallback);
 	}
 
 	private void BuyLifeForFruitsCallback(Request request, Utils.Errors error) {

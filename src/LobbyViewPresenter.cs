@@ -50,7 +50,7 @@ public class LobbyViewPresenter : MonoBehaviour
 
     public void SetUpMenu(PlayerModel.PlayerPOJO player) {
         // The casts truncate fractional fruits and jam rate.
-        fruitsText.text = (int)player.fruits + string.Empty;;
+        fruitsText.text = (int)player.fruits + string.Empty;
         jamText.text = (int)player.jamrate + string.Empty;
     }
 

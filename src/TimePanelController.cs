@@ -69,7 +69,7 @@ public class TimePanelController : MonoBehaviour {
 			t.Start();
 		}
 		this.isRunning = true;
-		currentTimeValue = currentTimeValue - Math.Abs((double)this.mainModel.myWebSocket.ping)/1000;
+		currentTimeValue = currentTimeValue - Math.Abs(this.mainModel.myWebSocket.ping)/1000;
 		this.tmpTime = currentTimeValue;
 		return;
 	}

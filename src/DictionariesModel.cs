@@ -80,10 +80,10 @@ public class DictionariesModel {
 	}
 
 	public bool CompareHashes(string hashes){
-		string[] hashesLocal = hashes.Split (' ');
+		string[] serverHashes = hashes.Split (' ');
 		for (int a = 0; a < langsCount; a ++) {
-			string tmpHash = Utils.sha256_hash(dictionaries[a]);
-			if(!tmpHash.Equals(hashesLocal[a])){
+			string localHash = Utils.sha256_hash(dictionaries[a]);
+			if(!localHash.Equals(serverHashes[a])){
 				return false;
 			}
 		}

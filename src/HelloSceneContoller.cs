@@ -62,7 +62,7 @@ public class HelloSceneContoller : MonoBehaviour {
 			errorMessage.Show(Utils.GetErrorMessage(error, mainModel.translation));
 			return;
 		}
-		mainModel.playerModel.CreatePlayer(name, delegate(HTTP.Request callback, Utils.Errors error) {
+		mainModel.playerModel.CreatePlayer(name, delegate(HTTP.Request request, Utils.Errors error) {
 			this.helloSceneView.circularProgress.setOnProgress(false);
 			if (error != Utils.Errors.Success) {
 				errorMessage.Show(Utils.GetErrorMessage(error, mainModel.translation));

@@ -134,7 +134,7 @@ public class LetsPlayController : MonoBehaviour {
 		}
 	}
 
-	private void GameFindCallback (Request response, Utils.Errors error) {
+	private void GameFindCallback (Request request, Utils.Errors error) {
 		this.letsPlayView.circularProgress.setOnProgress(false);
 		if (error != Utils.Errors.Success) {
 			errorMessage.Show(Utils.GetErrorMessage(error, mainModel.translation));

@@ -104,19 +104,19 @@ public class PlayerModel {
 		}
 	}
 
-	private void ResetPlayerObject(PlayerPOJO playerModel){
-		player._id = playerModel._id;
-		player.token = playerModel.token;
+	private void ResetPlayerObject(PlayerPOJO playerData){
+		player._id = playerData._id;
+		player.token = playerData.token;
 		player.devicetoken = SystemInfo.deviceUniqueIdentifier;
-		player.fname = playerModel.fname;
-		player.lname = playerModel.lname;
-		player.email = playerModel.email;
-		player.lifes = playerModel.lifes;
-		player.lifesMax = playerModel.lifesMax;
-		player.timerRefillLifes = playerModel.timerRefillLifes;
-		player.fruits = playerModel.fruits;
-		player.jamrate = playerModel.jamrate;
-		player.photourl = playerModel.photourl;
+		player.fname = playerData.fname;
+		player.lname = playerData.lname;
+		player.email = playerData.email;
+		player.lifes = playerData.lifes;
+		player.lifesMax = playerData.lifesMax;
+		player.timerRefillLifes = playerData.timerRefillLifes;
+		player.fruits = playerData.fruits;
+		player.jamrate = playerData.jamrate;
+		player.photourl = playerData.photourl;
 	}
 
 	public bool IsCompleted(){

@@ -24,7 +24,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J01_StartUp_LoadsDictionariesOnce_ThenChecksTheirHash()
+    public void StartUp_LoadsDictionariesOnce_ThenChecksTheirHash()
     {
         using var s = new Session();
         s.SignUp();
@@ -34,14 +34,14 @@ public class JobTests
     }
 
     [Fact]
-    public void J01_StartUp_WithTheServerDown_ShowsTheError()
+    public void StartUp_WithTheServerDown_ShowsTheError()
     {
         using var s = new Session(withServer: false);
         Assert.True(Until(() => Shows(En.HTTP_ERROR_INTERNET_UNAVAILABLE)));
     }
 
     [Fact]
-    public void J02_Registration_RefusesAShortName_ThenReachesTheMenuWithTheServersData()
+    public void Registration_RefusesAShortName_ThenReachesTheMenuWithTheServersData()
     {
         using var s = new Session();
         Assert.True(Until(() => InScene("hello")));
@@ -54,7 +54,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J03_Menu_ChoosesTheLanguage_AndRunsTheLifeTimer()
+    public void Menu_ChoosesTheLanguage_AndRunsTheLifeTimer()
     {
         using var s = new Session();
         s.SignUp();
@@ -74,7 +74,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J04_FindGame_ReachesTheLobby_WithoutLifesOpensTheLifeCanvas()
+    public void FindGame_ReachesTheLobby_WithoutLifesOpensTheLifeCanvas()
     {
         using var s = new Session();
         s.SignUp();
@@ -89,7 +89,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J05_BuyLifeForFruits_PlaysOn_AndTooFewFruitsAreRefused()
+    public void BuyLifeForFruits_PlaysOn_AndTooFewFruitsAreRefused()
     {
         using var s = new Session();
         OnTheMenuWithoutLifes(s);
@@ -105,7 +105,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J06_WatchingTheAd_FillsTheLifes()
+    public void WatchingTheAd_FillsTheLifes()
     {
         using var s = new Session();
         OnTheMenuWithoutLifes(s);
@@ -115,7 +115,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J07_Lobby_ListsPlayers_DropsALeaver_AddsBots_AndTheAdminStarts()
+    public void Lobby_ListsPlayers_DropsALeaver_AddsBots_AndTheAdminStarts()
     {
         using var s = new Session();
         s.SignUp();
@@ -129,7 +129,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J07_Lobby_BackNeedsConfirm_AndASocketErrorReturnsToTheMenu()
+    public void Lobby_BackNeedsConfirm_AndASocketErrorReturnsToTheMenu()
     {
         using var s = new Session();
         s.SignUp();
@@ -149,7 +149,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J08_Words_CheckedTyped_ThenTheBotAnswers_AndTheTimerRuns()
+    public void Words_CheckedTyped_ThenTheBotAnswers_AndTheTimerRuns()
     {
         using var s = new Session();
         s.SignUp();
@@ -173,7 +173,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J09_TimeBonus_CostsAFruit()
+    public void TimeBonus_CostsAFruit()
     {
         using var s = new Session();
         s.SignUp();
@@ -185,7 +185,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_LosingOnTime_ShowsTheResult_ThenPlayAgain()
+    public void LosingOnTime_ShowsTheResult_ThenPlayAgain()
     {
         using var s = new Session();
         s.SignUp();
@@ -200,7 +200,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J10_Winning_ShowsScoreAndFruits_ShareAndRateOpenTheStore()
+    public void Winning_ShowsScoreAndFruits_ShareAndRateOpenTheStore()
     {
         using var s = new Session();
         s.SignUp();
@@ -221,7 +221,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J11_LeavingAGame_NeedsConfirm_AndOthersSeeWhoLeft()
+    public void LeavingAGame_NeedsConfirm_AndOthersSeeWhoLeft()
     {
         using var s = new Session();
         s.SignUp();
@@ -241,7 +241,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J12_Escape_QuitsOnRegistrationAndOnTheMenu()
+    public void Escape_QuitsOnRegistrationAndOnTheMenu()
     {
         using var s = new Session();
         Assert.True(Until(() => InScene("hello")));
@@ -256,7 +256,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J13_StoredSoundSetting_IsReadAtStart()
+    public void StoredSoundSetting_IsReadAtStart()
     {
         using var s = new Session();
         s.SignUp();
@@ -271,7 +271,7 @@ public class JobTests
     }
 
     [Fact]
-    public void J14_FormPart_StreamsItsHeaderThenItsContents()
+    public void FormPart_StreamsItsHeaderThenItsContents()
     {
         var part = new HTTP.FormPart("file", "text/plain", "XyZ", new System.IO.MemoryStream(Encoding.ASCII.GetBytes("hello")), "a.txt");
         var buffer = new byte[part.Length + 7];

@@ -18,7 +18,7 @@ public class GamePanelViewPresenter : MonoBehaviour
             prefab = WordViewLeft;
         }
 
-        GameObject newListEntity = Instantiate(prefab) as GameObject;
+        GameObject newListEntity = Instantiate(prefab);
         WordViewPresenter wordView = newListEntity.GetComponent<WordViewPresenter> ();
         wordView.playerName.text = playerName;
         wordView.word.text = word;   
@@ -36,7 +36,7 @@ public class GamePanelViewPresenter : MonoBehaviour
     /// Unlike AddWord, this does not scroll the list.
     /// </summary>
     public void AddSmbLeftMessage(string message, Translation translation) {
-        GameObject newSmbLeft = Instantiate(SmbLeftText) as GameObject;
+        GameObject newSmbLeft = Instantiate(SmbLeftText);
         Text text = newSmbLeft.GetComponent<Text> ();
         text.text = message + " " + translation.HAS_LEFT;
         newSmbLeft.transform.SetParent(ContentPanel.transform, false);

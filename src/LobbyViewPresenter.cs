@@ -55,7 +55,7 @@ public class LobbyViewPresenter : MonoBehaviour
     }
 
     public void AddPlayerToList(MyWebSocket.WSPlayer player, Sprite[] userPics) {
-        GameObject newListEntity = Instantiate(playerPrefab) as GameObject;
+        GameObject newListEntity = Instantiate(playerPrefab);
         newListEntity.SetActive (true);
         PlayerListEntityViewPresenter playerListEntityViewPresenter = newListEntity.GetComponent<PlayerListEntityViewPresenter> ();
 
